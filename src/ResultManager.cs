@@ -971,8 +971,8 @@ public class ResultManager : MonoBehaviour
 
     /// <summary>
     /// With mustMinus set, one share bonus is used up, but only while the bonus is still on.
-    /// Otherwise the label only shows how many bonuses are left, or hides the badge when none are
-    /// left.
+    /// Otherwise the label shows how many bonuses are left while this life's bonus is still on, or
+    /// hides the badge when none are left.
     /// </summary>
     public void ChangeShareTwitterText(bool mustMinus = false)
     {
@@ -987,6 +987,7 @@ public class ResultManager : MonoBehaviour
         {
             if (DataManager.LoadData4.twitterShareBonusCount > 0)
             {
+                resultTwitterShareButton.transform.Find("rareUp").gameObject.SetActive(CurrentState.enableTwitterBonus);
                 resultTwitterShareButton.transform.Find("rareUp/Text").GetComponent<UnityEngine.UI.Text>().text =
                 "twitterシェアで\n次の赤ちゃんの\nレア度1UP!(" + "残" + DataManager.LoadData4.twitterShareBonusCount.ToString() + "回 / 日)";
             }
