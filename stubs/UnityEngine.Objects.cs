@@ -267,8 +267,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag (string value) { return tag == value; }
-
 		public T GetComponent<T> ()
 		{
 			foreach (Component c in components) {
@@ -445,7 +443,6 @@ namespace UnityEngine
 			set { go.tag = value; }
 		}
 
-		public bool CompareTag (string value) { return go.tag == value; }
 		public T GetComponent<T> () { return go.GetComponent<T> (); }
 		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T[] GetComponents<T> () { return go.GetComponents<T> (); }
