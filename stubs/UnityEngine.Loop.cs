@@ -247,22 +247,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutine (Coroutine co)
-		{
-			if (co != null && !co.done) {
-				Finish (co, false);
-			}
-		}
-
-		internal static void StopAllCoroutines (MonoBehaviour owner)
-		{
-			foreach (Coroutine co in coroutines.ToArray ()) {
-				if (ReferenceEquals (co.owner, owner) && !co.done) {
-					Finish (co, false);
-				}
-			}
-		}
-
 		// Runs the routine to its next yield and records what it waits for. A nested routine is
 		// started at once; a finished one lets its waiters go on at once.
 		static void Advance (Coroutine co)

@@ -320,23 +320,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInChildren<T> (bool includeInactive = false)
-		{
-			var found = new List<T> ();
-			CollectInChildren (found, includeInactive);
-			return found.ToArray ();
-		}
-
-		void CollectInChildren<T> (List<T> found, bool includeInactive)
-		{
-			found.AddRange (GetComponents<T> ());
-			foreach (Transform child in rect.children) {
-				if (includeInactive || child.gameObject.activeSelf) {
-					child.gameObject.CollectInChildren (found, includeInactive);
-				}
-			}
-		}
-
 		/// <summary>
 		/// Looks on this object, then on each parent up to the root.
 		/// </summary>
@@ -447,7 +430,6 @@ namespace UnityEngine
 		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T[] GetComponents<T> () { return go.GetComponents<T> (); }
 		public T GetComponentInChildren<T> (bool includeInactive = false) { return go.GetComponentInChildren<T> (includeInactive); }
-		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return go.GetComponentsInChildren<T> (includeInactive); }
 		public T GetComponentInParent<T> () { return go.GetComponentInParent<T> (); }
 	}
 
@@ -569,7 +551,6 @@ namespace UnityEngine
 		public Vector2 anchorMin { get; set; } = new Vector2 (0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2 (0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2 (100f, 100f);
-		public Vector2 pivot { get; set; } = new Vector2 (0.5f, 0.5f);
 
 		public Rect rect {
 			get {
@@ -581,7 +562,7 @@ namespace UnityEngine
 				} else {
 					size = new Vector2 (Screen.width, Screen.height);
 				}
-				return new Rect (-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+				return new Rect (-0.5f * size.x, -0.5f * size.y, size.x, size.y);
 			}
 		}
 
@@ -593,7 +574,6 @@ namespace UnityEngine
 			anchorMin = r.anchorMin;
 			anchorMax = r.anchorMax;
 			sizeDelta = r.sizeDelta;
-			pivot = r.pivot;
 		}
 	}
 
@@ -617,16 +597,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine (IEnumerator routine)
 		{
 			return Engine.StartCoroutine (this, routine);
-		}
-
-		public void StopCoroutine (Coroutine routine)
-		{
-			Engine.StopCoroutine (routine);
-		}
-
-		public void StopAllCoroutines ()
-		{
-			Engine.StopAllCoroutines (this);
 		}
 	}
 
