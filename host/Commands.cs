@@ -142,9 +142,18 @@ public static class Commands
 	}
 
 	/// <summary>
+	/// The panels and buttons that the player taps and that have no Text of their own: in Unity
+	/// their art shows them, here show names them.
+	/// </summary>
+	static readonly string[] Tappable = {
+		"StartConfigPanel", "StartButton", "InputField", "NameOK", "NextButton", "ResultTwitterShareButton",
+		"ResultOtherShareButton", "ResultOkButton", "PreReviewPanel", "ReviewPanel", "ContactPanel"
+	};
+
+	/// <summary>
 	/// The text of every Text active in hierarchy (empty ones left out), one a line as
 	/// "object name: text", line breaks written as "\n"; a child named "Text…" gets its parent's
-	/// name in front.
+	/// name in front. Then "[Name]" for each tappable panel or button active in hierarchy.
 	/// </summary>
 	public static string Show()
 	{
@@ -153,6 +162,11 @@ public static class Commands
 			Text text = go.GetComponent<Text> ();
 			if (text != null && !string.IsNullOrEmpty (text.text) && go.activeInHierarchy) {
 				lines.Add (Name (go) + ": " + text.text.Replace ("\r", string.Empty).Replace ("\n", "\\n"));
+			}
+		}
+		foreach (GameObject go in Engine.Objects) {
+			if (Tappable.Contains (go.name) && go.GetComponent<Text> () == null && go.activeInHierarchy) {
+				lines.Add ("[" + go.name + "]");
 			}
 		}
 		return string.Join ("\n", lines);
