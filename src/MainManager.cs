@@ -258,6 +258,8 @@ public class MainManager : MonoBehaviour
 					};
 				}
 			} else {
+				// An untapped reward from an earlier visit must not be granted by the placeholder.
+				PushRewardPanelCallBackMethod = null;
 				// 80%くらいでNend
 				NendAdNativeView nativeAdView = GameObject.FindGameObjectWithTag ("NendAdMask").transform.Find ("NendAdView").GetComponent<NendAdNativeView> ();
 				nativeAdView.gameObject.SetActive (true);
@@ -1185,7 +1187,7 @@ public class MainManager : MonoBehaviour
 			default:
 				break;
 			}
-		} else if (CurrentState.currentLv < 20) {
+		} else if (CurrentState.currentLv < 20 && CurrentState.currentLv >= 15) {
 			switch (ran1) {
 			case 0:
 				rate = 0.5f;
@@ -1619,8 +1621,8 @@ public class MainManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the alert after waitTime. Null texts fall back to the default rank-up messages. It
-	/// then clears the saved rank bonuses, since CurrentState holds them by now.
+	/// Shows the alert after waitTime. Null texts fall back to the default rank-up messages. The
+	/// saved rank bonuses stay until CreateBabyObjects uses them.
 	/// </summary>
 	private IEnumerator CreateAlertPanelCoroutine(float waitTime = 0, string text = null, string text2 = null)
 	{
@@ -1635,9 +1637,6 @@ public class MainManager : MonoBehaviour
 		}
 		ResultManager.BestFitMethod (alertPanelIns.transform.Find ("AlertBlackBack/Text").GetComponent<Text> (), text, true);
 		ResultManager.BestFitMethod (alertPanelIns.transform.Find ("AlertBlackBack/CongratulationsText").GetComponent<Text> (), text2, true);
-		DataManager.LoadData4.babyRankSp = 0;
-		DataManager.LoadData4.babyRankUp = 0;
-		DataManager.SaveCurrentData ();
 	}
 
 	/// <summary>

@@ -404,7 +404,7 @@ public class ResultManager : MonoBehaviour
         {
             return "E";
         }
-        else if (score > 100)
+        else if (score > 50)
         {
             return "F";
         }
@@ -489,7 +489,7 @@ public class ResultManager : MonoBehaviour
         {
             return new Color(255f / 255f, 210f / 255f, 210f / 255f);
         }
-        else if (score > 100)
+        else if (score > 50)
         {
             return new Color(255f / 255f, 255f / 255f, 255f / 255f);
         }

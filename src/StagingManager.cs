@@ -1373,9 +1373,8 @@ public class StagingManager : MonoBehaviour {
         // Runs after the spaces are gone, so every character left gets a line break.
         convertedStr        = Regex.Replace(convertedStr, "([^ ])", "$1" + System.Environment.NewLine);
 
-        // Runs after the line breaks are added, so each "ー" already has one after it. Replacing it
-        // with "｜" plus a break leaves an extra break after the bar.
-        convertedStr        = Regex.Replace(convertedStr, "ー", "｜" + System.Environment.NewLine);
+        // Runs after the line breaks are added, so each "ー" already has one after it.
+        convertedStr        = Regex.Replace(convertedStr, "ー", "｜");
         return convertedStr;
     }
 //cs-format-end

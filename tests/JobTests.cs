@@ -255,6 +255,10 @@ public class JobTests : Play
 		Wait (2);
 		Assert.Equal (1, Printed ("[Share] 赤ちゃんに'けんた'って名前付けたら"));
 		Assert.NotNull (Find ("ResultOkButton"));
+		// The bonus is saved, so the next baby still gets it after a restart.
+		Relaunch ();
+		Wait (1);
+		Assert.EndsWith ("(1up!)", Get<MainManager> ().realityText.text);
 	}
 
 	[Fact]
@@ -298,6 +302,8 @@ public class JobTests : Play
 		Assert.Equal (1, DataManager.LoadData4.OnReview);
 		Assert.Equal (1, CurrentState.babyRankSp);
 		Assert.Equal (0, DataManager.LoadData.AdsInterstitialCount);
+		Wait (1.5f);
+		Assert.Contains ("<babyRankSp>1<", File.ReadAllText (Path.Combine (Folder, "GameData4.xml")));
 	}
 
 	[Fact]
