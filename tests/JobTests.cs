@@ -6,11 +6,11 @@ using UnityEngine.Advertisements;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>One test a job of DESIGN.md "The jobs", in its order.</summary>
+/// <summary>One test for each thing the game does, in the order that a player meets them.</summary>
 public class JobTests : Play
 {
 	[Fact]
-	public void J01_FirstLaunchBeginsSectionOne ()
+	public void FirstLaunchBeginsSectionOne ()
 	{
 		Clean ();
 		Assert.NotNull (Find ("StartConfigPanel"));
@@ -29,7 +29,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J02_ResumeShowsTheMainScreenAndRenewsTheDailyBonus ()
+	public void ResumeShowsTheMainScreenAndRenewsTheDailyBonus ()
 	{
 		Start (() => {
 			DataManager.LoadData4.lastLogin = DateTime.Now.Day % 28 + 1;
@@ -45,7 +45,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J03_RewardPanelTapGivesTheNextBabyItsBonus ()
+	public void RewardPanelTapGivesTheNextBabyItsBonus ()
 	{
 		Start (() => DataManager.LoadData4.OnReview = 1);
 		for (int seed = 2; string.IsNullOrEmpty (Text ("PRText")); seed++) {
@@ -65,7 +65,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J04_BalloonPagesTurnAndTheCallbackFollowsTheLast ()
+	public void BalloonPagesTurnAndTheCallbackFollowsTheLast ()
 	{
 		Start ();
 		Tap ("MainManager.PushRotateMainCameraWrap");
@@ -82,7 +82,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J05_StartButtonBringsOutTheBaby ()
+	public void StartButtonBringsOutTheBaby ()
 	{
 		Start ();
 		Tap ("MainManager.PushRotateMainCameraWrap");
@@ -99,7 +99,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J06_NameIsCheckedAndASpecialNameGetsItsJob ()
+	public void NameIsCheckedAndASpecialNameGetsItsJob ()
 	{
 		Start ();
 		StartBaby ();
@@ -119,7 +119,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J07_ChosenStatusesAreAddedAndTheRoadStarts ()
+	public void ChosenStatusesAreAddedAndTheRoadStarts ()
 	{
 		Start ();
 		StartBaby ();
@@ -139,7 +139,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J08_LinesAreRevealedWithGainsAndTheNextButton ()
+	public void LinesAreRevealedWithGainsAndTheNextButton ()
 	{
 		Start ();
 		DataManager.LoadData.mustPushNextButton = true;
@@ -162,7 +162,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J09_ChallengeAnswerTakesItsRoute ()
+	public void ChallengeAnswerTakesItsRoute ()
 	{
 		StagingManager road = ToChallenge ("けんた");
 		Assert.Equal ("挑戦", Text ("middle2ChallengeText(Clone)"));
@@ -178,7 +178,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J10_RefusedLifePlaysAgainFromTheStart ()
+	public void RefusedLifePlaysAgainFromTheStart ()
 	{
 		StagingManager road = ToChallenge ("はなこ");
 		Tap ("StagingManager.PushFaildRestartButton");
@@ -192,7 +192,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J11_ResultScoresTheLifeAndShowsItsTrophiesOneByOne ()
+	public void ResultScoresTheLifeAndShowsItsTrophiesOneByOne ()
 	{
 		Start (() => DataManager.LoadData4.babyRankUp = 3);
 		StartBaby ();
@@ -216,7 +216,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J12_ClosingAtTheTargetStartsTheNextSectionUpToNine ()
+	public void ClosingAtTheTargetStartsTheNextSectionUpToNine ()
 	{
 		Start (() => DataManager.LoadData.TotalWorldPlus = 199999);
 		Life ("けんた");
@@ -238,7 +238,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J13_ShareTweetsAScreenshotWithTheDailyBonus ()
+	public void ShareTweetsAScreenshotWithTheDailyBonus ()
 	{
 		Start ();
 		Life ("けんた");
@@ -262,7 +262,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J14_RewardedVideoOnTheThirdResultKeepsItsBonus ()
+	public void RewardedVideoOnTheThirdResultKeepsItsBonus ()
 	{
 		Start (() => {
 			DataManager.LoadData.AdsInterstitialCount = 2;
@@ -282,7 +282,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J15_InterstitialOnTheFourthResultReviewOnTheFifth ()
+	public void InterstitialOnTheFourthResultReviewOnTheFifth ()
 	{
 		Start (() => DataManager.LoadData.AdsInterstitialCount = 3);
 		Life ("けんた");
@@ -307,7 +307,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J16_RecordsPanelShowsTheWorldTotals ()
+	public void RecordsPanelShowsTheWorldTotals ()
 	{
 		Start (() => {
 			DataManager.LoadData.TotalWorldPlus = 50000;
@@ -323,7 +323,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J17_YenIsGroupedByFourDigits ()
+	public void YenIsGroupedByFourDigits ()
 	{
 		foreach (var (yen, full, top) in new (long, string, string)[] {
 			(0, "0円", "0円"), (9999, "9999円", "9999円"), (10000, "1万円", "1万円"), (10050, "1万50円", "1万円"),
