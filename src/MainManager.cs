@@ -151,10 +151,10 @@ public class MainManager : MonoBehaviour
 		resultCanvas.gameObject.SetActive (false);
 
 		// The sub camera stays off on the main screen. PushRotateMainCameraWrap turns it back on.
-		GameObject temp_maincamera = GameObject.FindGameObjectWithTag ("SubCamera");
-		(temp_maincamera.GetComponent<Camera> ()).enabled = false;
-		(temp_maincamera.GetComponent<FlareLayer> ()).enabled = false;
-		(temp_maincamera.GetComponent<GUILayer> ()).enabled = false;
+		GameObject subCamera = GameObject.FindGameObjectWithTag ("SubCamera");
+		(subCamera.GetComponent<Camera> ()).enabled = false;
+		(subCamera.GetComponent<FlareLayer> ()).enabled = false;
+		(subCamera.GetComponent<GUILayer> ()).enabled = false;
 	}
 
 	/// <summary>
@@ -563,28 +563,28 @@ public class MainManager : MonoBehaviour
 		/// スペシャル用生成 ///
 		// もう一個生成
 		rListCount -= 1;
-		int Random1st = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth2 = (GameObject)Instantiate (babyObjects [rList[Random1st]]);
+		int randomIndex = UnityEngine.Random.Range (0, rListCount);
+		GameObject babyBirth2 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth2.transform.SetParent (babyPosition [1].transform, false);
-		rList.RemoveAt(Random1st);
+		rList.RemoveAt(randomIndex);
 		// もう一個生成
 		rListCount -= 1;
-		Random1st = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth3 = (GameObject)Instantiate (babyObjects [rList[Random1st]]);
+		randomIndex = UnityEngine.Random.Range (0, rListCount);
+		GameObject babyBirth3 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth3.transform.SetParent (babyPosition [2].transform, false);
-		rList.RemoveAt(Random1st);
+		rList.RemoveAt(randomIndex);
 		// もう一個生成
 		rListCount -= 1;
-		Random1st = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth4 = (GameObject)Instantiate (babyObjects [rList[Random1st]]);
+		randomIndex = UnityEngine.Random.Range (0, rListCount);
+		GameObject babyBirth4 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth4.transform.SetParent (babyPosition [3].transform, false);
-		rList.RemoveAt(Random1st);
+		rList.RemoveAt(randomIndex);
 		// もう一個生成
 		rListCount -= 1;
-		Random1st = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth5 = (GameObject)Instantiate (babyObjects [rList[Random1st]]);
+		randomIndex = UnityEngine.Random.Range (0, rListCount);
+		GameObject babyBirth5 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth5.transform.SetParent (babyPosition [4].transform, false);
-		rList.RemoveAt(Random1st);
+		rList.RemoveAt(randomIndex);
 		// The five instances are destroyed together in MoveNextSceneWithEffectCoroutine just
 		// before "Road" loads. This field is replaced each time babies are created.
 		destoryBabyCallBackMethod = () => {
@@ -742,10 +742,10 @@ public class MainManager : MonoBehaviour
 		// name again while it stays inactive.
 		GameObject.Find("NendAdCanvas").SetActive(false);
 
-		GameObject recordCamera = GameObject.FindGameObjectWithTag ("SubCamera");
-		(recordCamera.GetComponent<Camera> ()).enabled = true;
-		(recordCamera.GetComponent<FlareLayer> ()).enabled = true;
-		(recordCamera.GetComponent<GUILayer> ()).enabled = true;
+		GameObject subCamera = GameObject.FindGameObjectWithTag ("SubCamera");
+		(subCamera.GetComponent<Camera> ()).enabled = true;
+		(subCamera.GetComponent<FlareLayer> ()).enabled = true;
+		(subCamera.GetComponent<GUILayer> ()).enabled = true;
 
 		realityText.gameObject.SetActive(true);
 		achievementPanel.gameObject.SetActive (false);
@@ -1216,24 +1216,24 @@ public class MainManager : MonoBehaviour
 		}
 		// Example: Lv 150, ran1 0 and hash digit 4 give a rate of 40 + 5 = 45, so the score is
 		// 150*150*45 = 1,012,500.
-		long calLv = (long)Mathf.Round (CurrentState.currentLv * CurrentState.currentLv * rate);
+		long population = (long)Mathf.Round (CurrentState.currentLv * CurrentState.currentLv * rate);
 		// Below level 10 the score is fixed at 0, 1 or 3, whatever the rate.
 		if (CurrentState.currentLv < 10) {
 			switch (ran1) {
 			case 0:
-				calLv = 0;
+				population = 0;
 				break;
 			case 1:
-				calLv = 1;
+				population = 1;
 				break;
 			case 2:
-				calLv = 3;
+				population = 3;
 				break;
 			default:
 				break;
 			}
 		}
-		return calLv;
+		return population;
 	}
 
 	/// <summary>

@@ -612,7 +612,7 @@ public class StagingManager : MonoBehaviour {
     public GameObject statusText;
     public Canvas     statusTextParent;
 
-    static Dictionary<string, int> du;
+    static Dictionary<string, int> stagingLabelIndex;
 
     /// <summary>
     /// Plays one named staging effect. It returns quietly for a null or unknown label. Most effects
@@ -622,7 +622,7 @@ public class StagingManager : MonoBehaviour {
         if(labelName == null) yield break;
         // Built once and shared by all instances. The numbers are the case labels below, so an
         // entry and its case must change together.
-        if(du == null) du = new Dictionary<string, int>(29) {
+        if(stagingLabelIndex == null) stagingLabelIndex = new Dictionary<string, int>(29) {
             { "start-Megaphone",  0 },
             { "start-Brother",    1 },
             { "start-Parent",     2 },
@@ -654,7 +654,7 @@ public class StagingManager : MonoBehaviour {
             {"special-OneMore",  28 },
         };
         int index;
-        if(!du.TryGetValue(labelName, out index))
+        if(!stagingLabelIndex.TryGetValue(labelName, out index))
             yield break;
         switch (index) {
         case 0: {
