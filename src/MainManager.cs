@@ -501,9 +501,9 @@ public class MainManager : MonoBehaviour
 		// Spirit以外の赤ちゃん生成
 		GameObject babyBirth1;
 		if (CurrentState.babyRankSp >= 1) {
-			babyBirth1 = (GameObject)Instantiate (specialBabyObjects [num - 20]);
+			babyBirth1 = Instantiate (specialBabyObjects [num - 20]);
 		} else {
-			babyBirth1 = (GameObject)Instantiate (babyObjects [num]);
+			babyBirth1 = Instantiate (babyObjects [num]);
 		}
 		babyBirth1.layer = LayerMask.NameToLayer ("Baby");
 		babyBirth1.transform.SetParent (babyPosition [0].transform, false);
@@ -564,25 +564,25 @@ public class MainManager : MonoBehaviour
 		// もう一個生成
 		rListCount -= 1;
 		int randomIndex = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth2 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
+		GameObject babyBirth2 = Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth2.transform.SetParent (babyPosition [1].transform, false);
 		rList.RemoveAt(randomIndex);
 		// もう一個生成
 		rListCount -= 1;
 		randomIndex = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth3 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
+		GameObject babyBirth3 = Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth3.transform.SetParent (babyPosition [2].transform, false);
 		rList.RemoveAt(randomIndex);
 		// もう一個生成
 		rListCount -= 1;
 		randomIndex = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth4 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
+		GameObject babyBirth4 = Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth4.transform.SetParent (babyPosition [3].transform, false);
 		rList.RemoveAt(randomIndex);
 		// もう一個生成
 		rListCount -= 1;
 		randomIndex = UnityEngine.Random.Range (0, rListCount);
-		GameObject babyBirth5 = (GameObject)Instantiate (babyObjects [rList[randomIndex]]);
+		GameObject babyBirth5 = Instantiate (babyObjects [rList[randomIndex]]);
 		babyBirth5.transform.SetParent (babyPosition [4].transform, false);
 		rList.RemoveAt(randomIndex);
 		// The five instances are destroyed together in MoveNextSceneWithEffectCoroutine just
@@ -800,10 +800,9 @@ public class MainManager : MonoBehaviour
 		));
 		// The directional light fades to 0.45 for special babies and to 0.15 for the others, as
 		// set in CreateBabyObjects.
-		float parameterTo = CurrentState.babyLight;
 		iTween.ValueTo(this.gameObject, iTween.Hash(
 			"from", DirectionalLight.intensity,
-			"to", parameterTo,
+			"to", CurrentState.babyLight,
 			"time", animateTime,
 			"easeType", "linear",
 			"onupdate" , "OnUpdateDirectionalLightintensity"
@@ -1285,7 +1284,7 @@ public class MainManager : MonoBehaviour
 		DataManager.LoadData.LogInfo3 = (string[])DataManager.LoadData.LogInfo2.Clone ();
 		DataManager.LoadData.LogInfo2 = (string[])DataManager.LoadData.LogInfo1.Clone ();
 		DataManager.LoadData.LogInfo1[0] = CurrentState.spiritNo;
-		DataManager.LoadData.LogInfo1[1] = CurrentState.name.ToString();
+		DataManager.LoadData.LogInfo1[1] = CurrentState.name;
 		DataManager.LoadData.LogInfo1[2] = CurrentState.addStatus[0];
 		DataManager.LoadData.LogInfo1[3] = CurrentState.addStatus[1];
 		DataManager.LoadData.LogInfo1[4] = CurrentState.addStatus[2];
@@ -1308,7 +1307,7 @@ public class MainManager : MonoBehaviour
 		if(DataManager.LoadData.TrophyConfirmationBox[0] < CurrentState.currentLv) {
 			DataManager.LoadData.TrophyConfirmationBox[0] = CurrentState.currentLv;
 			DataManager.LoadData.TrophyInfo1[0] = CurrentState.spiritNo;
-			DataManager.LoadData.TrophyInfo1[1] = CurrentState.name.ToString();
+			DataManager.LoadData.TrophyInfo1[1] = CurrentState.name;
 			DataManager.LoadData.TrophyInfo1[2] = CurrentState.addStatus[0];
 			DataManager.LoadData.TrophyInfo1[3] = CurrentState.addStatus[1];
 			DataManager.LoadData.TrophyInfo1[4] = CurrentState.addStatus[2];
@@ -1320,7 +1319,7 @@ public class MainManager : MonoBehaviour
 		if(DataManager.LoadData.TrophyConfirmationBox[1] > CurrentState.currentLv) {
 			DataManager.LoadData.TrophyConfirmationBox[1] = CurrentState.currentLv;
 			DataManager.LoadData.TrophyInfo2[0] = CurrentState.spiritNo;
-			DataManager.LoadData.TrophyInfo2[1] = CurrentState.name.ToString();
+			DataManager.LoadData.TrophyInfo2[1] = CurrentState.name;
 			DataManager.LoadData.TrophyInfo2[2] = CurrentState.addStatus[0];
 			DataManager.LoadData.TrophyInfo2[3] = CurrentState.addStatus[1];
 			DataManager.LoadData.TrophyInfo2[4] = CurrentState.addStatus[2];
@@ -1332,7 +1331,7 @@ public class MainManager : MonoBehaviour
 		if(DataManager.LoadData.TrophyConfirmationBox[2] < score) {
 			DataManager.LoadData.TrophyConfirmationBox[2] = score;
 			DataManager.LoadData.TrophyInfo3[0] = CurrentState.spiritNo;
-			DataManager.LoadData.TrophyInfo3[1] = CurrentState.name.ToString();
+			DataManager.LoadData.TrophyInfo3[1] = CurrentState.name;
 			DataManager.LoadData.TrophyInfo3[2] = CurrentState.addStatus[0];
 			DataManager.LoadData.TrophyInfo3[3] = CurrentState.addStatus[1];
 			DataManager.LoadData.TrophyInfo3[4] = CurrentState.addStatus[2];
@@ -1344,7 +1343,7 @@ public class MainManager : MonoBehaviour
 		if(DataManager.LoadData.TrophyConfirmationBox[3] > score) {
 			DataManager.LoadData.TrophyConfirmationBox[3] = score;
 			DataManager.LoadData.TrophyInfo4[0] = CurrentState.spiritNo;
-			DataManager.LoadData.TrophyInfo4[1] = CurrentState.name.ToString();
+			DataManager.LoadData.TrophyInfo4[1] = CurrentState.name;
 			DataManager.LoadData.TrophyInfo4[2] = CurrentState.addStatus[0];
 			DataManager.LoadData.TrophyInfo4[3] = CurrentState.addStatus[1];
 			DataManager.LoadData.TrophyInfo4[4] = CurrentState.addStatus[2];
@@ -1360,34 +1359,33 @@ public class MainManager : MonoBehaviour
 	/// </summary>
 	private void ResetCurrentState()
 	{
-		int initInt = 0;
-		CurrentState.Fantasy = initInt;
-		CurrentState.Curiosity = initInt;
-		CurrentState.Individual = initInt;
-		CurrentState.Law = initInt;
-		CurrentState.Mathematics = initInt;
-		CurrentState.Business = initInt;
-		CurrentState.Aesthetics = initInt;
-		CurrentState.ForeignCo = initInt;
-		CurrentState.Creator = initInt;
-		CurrentState.Food = initInt;
-		CurrentState.Brain = initInt;
-		CurrentState.Servant = initInt;
-		CurrentState.Physical = initInt;
-		CurrentState.Craftsman = initInt;
-		CurrentState.Nature = initInt;
-		CurrentState.Entertainment = initInt;
-		CurrentState.Medicine = initInt;
-		CurrentState.Education = initInt;
-		CurrentState.Communication = initInt;
-		CurrentState.Machine = initInt;
-		CurrentState.Literature = initInt;
-		CurrentState.Illust = initInt;
-		CurrentState.Music = initInt;
-		CurrentState.Sports = initInt;
-		CurrentState.Pedigree = initInt;
+		CurrentState.Fantasy = 0;
+		CurrentState.Curiosity = 0;
+		CurrentState.Individual = 0;
+		CurrentState.Law = 0;
+		CurrentState.Mathematics = 0;
+		CurrentState.Business = 0;
+		CurrentState.Aesthetics = 0;
+		CurrentState.ForeignCo = 0;
+		CurrentState.Creator = 0;
+		CurrentState.Food = 0;
+		CurrentState.Brain = 0;
+		CurrentState.Servant = 0;
+		CurrentState.Physical = 0;
+		CurrentState.Craftsman = 0;
+		CurrentState.Nature = 0;
+		CurrentState.Entertainment = 0;
+		CurrentState.Medicine = 0;
+		CurrentState.Education = 0;
+		CurrentState.Communication = 0;
+		CurrentState.Machine = 0;
+		CurrentState.Literature = 0;
+		CurrentState.Illust = 0;
+		CurrentState.Music = 0;
+		CurrentState.Sports = 0;
+		CurrentState.Pedigree = 0;
 		CurrentState.statusHash = string.Empty;
-		CurrentState.currentLv = initInt;
+		CurrentState.currentLv = 0;
 		CurrentState.resultText = string.Empty;
 		CurrentState.specialJobId = 0;
 		CurrentState.specialSentencePattern = 0;
@@ -1628,7 +1626,7 @@ public class MainManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds( waitTime );
 		audioManager.AlertPanelSE ();
-		Canvas alertPanelIns = Instantiate(AlertPanel) as Canvas;
+		Canvas alertPanelIns = Instantiate(AlertPanel);
 		if (text == null) {
 			text = "赤ちゃんのRealityが1up!";
 		}

@@ -62,7 +62,7 @@ public class ResultManager : MonoBehaviour
 
         audioManager.GetTrophySE();
 
-        GameObject blackBackOnResultIns = (GameObject)Instantiate(blackBackOnResult);
+        GameObject blackBackOnResultIns = Instantiate(blackBackOnResult);
         blackBackOnResultIns.transform.SetParent(resultCanvas.transform, false);
         blackBackOnResultIns.SetActive(true);
 
@@ -148,8 +148,7 @@ public class ResultManager : MonoBehaviour
         // One point smaller than the size best fit would pick, so the text fits with a margin. The
         // size is set directly on the component, so the Text does not have to keep best fit turned
         // on.
-        int v = generator.fontSizeUsedForBestFit - 1;
-        textCom.fontSize = v;
+        textCom.fontSize = generator.fontSizeUsedForBestFit - 1;
         if (changeText) textCom.text = textVal;
     }
 
@@ -204,7 +203,7 @@ public class ResultManager : MonoBehaviour
         // The score counts up on the square root and OnUpdateTotalScore squares it back, so the
         // digits grow slowly at first and fast near the end. Example: a score of 1,000,000 tweens
         // from 0 to 1000, and a tween value of 500 shows 250,000.
-        var FinalScore = Mathf.RoundToInt(Mathf.Sqrt((float)score));
+        var FinalScore = Mathf.RoundToInt(Mathf.Sqrt(score));
 
         yield return new WaitForSeconds(0.5f);
 
@@ -225,7 +224,7 @@ public class ResultManager : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", FinalScore, "time", 3f,
             "easeType", "easeInCubic", "onupdate", "OnUpdateTotalScore", "oncomplete",
             "OnCompleteTotalScore", "oncompletetarget", gameObject, "oncompleteparams",
-            ConvertPopulationText((long)score)));
+            ConvertPopulationText(score)));
 
         yield return new WaitForSeconds(0.6f);
 
@@ -239,7 +238,7 @@ public class ResultManager : MonoBehaviour
 
         // This sets the exact text again after the wait, in case the count-up has not reached its
         // end by then.
-        totalScore.text = ConvertPopulationText((long)score);
+        totalScore.text = ConvertPopulationText(score);
         totalScore.GetComponent<Animator>().SetTrigger("ScaleUp");
 
         rankText.color = DesideRankColor(score);
@@ -1006,9 +1005,8 @@ public class ResultManager : MonoBehaviour
         var header = "不満点・改善点など\n";
         var chapter = "---------以下にOSのVerなどを表示しています---------\n" +
             "---------必要のない場合削除して下さい---------\n";
-        var text = SystemInfo.deviceModel;
         var bodyText = header + "\n\n" + chapter + "\n";
-        bodyText += "Device   : " + text + "\n";
+        bodyText += "Device   : " + SystemInfo.deviceModel + "\n";
         bodyText += "OS       : " + SystemInfo.operatingSystem + "\n";
         bodyText += "Ver      : " + ConstBalloon.Game.APP_VER + "\n";
         bodyText += "Language : " + Application.systemLanguage.ToString() + "\n";

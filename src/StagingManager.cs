@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
-//cspell:word RectTransform
 
 public class StagingManager : MonoBehaviour {
     private AudioManager audioManager;
@@ -291,7 +290,7 @@ public class StagingManager : MonoBehaviour {
             Vector3 chrPosition  = chrIns.transform.localPosition;
             // Depth follows the screen aspect ratio. For 1080x1920 (0.5625) z is -53.8 + 4.6 *
             // 0.5625 = about -51.21. Wider screens push the model further back.
-            chrPosition.z        = -53.8f - -4.6f * ((float)Screen.width / (float)Screen.height);
+            chrPosition.z        = -53.8f + 4.6f * ((float)Screen.width / (float)Screen.height);
             chrIns.transform.localPosition = chrPosition;
 
             animatePanelBetweenSection(Screen.width * -2, Screen.width * -4);
@@ -553,7 +552,6 @@ public class StagingManager : MonoBehaviour {
         }
         return Instantiate(chrBaby);
     }
-//cs-format-begin
 
     public Canvas testCanvas;
 
@@ -858,11 +856,10 @@ public class StagingManager : MonoBehaviour {
             SorF_Button[0].SetActive(true);
             SorF_Button[1].SetActive(true);
 
-            // Both values are integer arithmetic, so RoundToInt does not change them. Example:
-            // currentLv 40 gives 40 % 13 = 1, and 40 / 3 = 13, 13 % 13 = 0. TEXT must hold at
-            // least 13 entries.
-            int rand1 = Mathf.RoundToInt(currentLv % 13);
-            int rand2 = Mathf.RoundToInt(currentLv / 3 % 13);
+            // Example: currentLv 40 gives 40 % 13 = 1, and 40 / 3 = 13, 13 % 13 = 0. TEXT must
+            // hold at least 13 entries.
+            int rand1 = currentLv % 13;
+            int rand2 = currentLv / 3 % 13;
 
             SorF_Button[0].GetComponentInChildren<Text>().text = ConstBalloon.Fight.TEXT[rand1];
             SorF_Button[1].GetComponentInChildren<Text>().text = ConstBalloon.Fight.TEXT[rand2];
@@ -1377,5 +1374,4 @@ public class StagingManager : MonoBehaviour {
         convertedStr        = Regex.Replace(convertedStr, "ー", "｜");
         return convertedStr;
     }
-//cs-format-end
 }
